@@ -249,7 +249,9 @@ public class AddDelCubes : MonoBehaviour
             int chunk_x = Mathf.FloorToInt(pos.x / GameCore.instance.chunk_x_size) * GameCore.instance.chunk_x_size;
             int chunk_z = Mathf.FloorToInt(pos.z / GameCore.instance.chunk_z_size) * GameCore.instance.chunk_z_size;
 
-            if (Vector3.Distance(new Vector3(x, y, z) + new Vector3(0.5f, 0.5f, 0.5f), GameCore.instance.player.transform.position) < add_distance)
+            // The world cell, for the distance check and a standalone spawn; x and z index the chunk.
+            Vector3 cell = new Vector3(Mathf.FloorToInt(pos.x), y, Mathf.FloorToInt(pos.z));
+            if (Vector3.Distance(cell + new Vector3(0.5f, 0.5f, 0.5f), GameCore.instance.player.transform.position) < add_distance)
             {
                 return;
             }
@@ -282,7 +284,7 @@ public class AddDelCubes : MonoBehaviour
                 {
                     // A hit on anything other than a chunk only spawns blocks that ObjectManager
                     // reports as standalone.
-                    ObjectManager.instance.Spawn(current_block, new Vector3(x, y, z), Quaternion.identity,true);
+                    ObjectManager.instance.Spawn(current_block, cell, Quaternion.identity,true);
                 }
             }
         }

@@ -61,6 +61,7 @@ public class Admob : MonoBehaviour
 
 				this.rewardBasedEventHandlersSet = true;
 			}
+			RequestRewardBasedVideo();
 		}
 
 	}
@@ -148,6 +149,7 @@ public class Admob : MonoBehaviour
 
 	public void HandleRewardBasedVideoClosed(object sender, EventArgs args)
 	{
+		RequestRewardBasedVideo();
 		if (GameCore.instance != null)
 		{
 		}

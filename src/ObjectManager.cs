@@ -68,13 +68,13 @@ public class ObjectManager : MonoBehaviour {
 						// of being centred on it.
 						new_ob.transform.position += new_ob.GetComponent<MeshFilter>().mesh.bounds.extents;
 						float rot = GameCore.instance.player.transform.rotation.eulerAngles.y;
-						// Snaps to whichever of four facings is nearest the player's yaw. Exact
-						// boundaries such as 45 fall through to the last branch.
-						if(rot > 45f && rot < 135f){
+						// Snaps to whichever of four facings is nearest the player's yaw. Each
+						// boundary belongs to the sector above it; 315..45 takes the last branch.
+						if(rot >= 45f && rot < 135f){
 							new_ob.transform.rotation = Quaternion.Euler(-90f,90f,0f);
-						}else if(rot < 315f && rot > 225f){
+						}else if(rot < 315f && rot >= 225f){
 							new_ob.transform.rotation = Quaternion.Euler(-90f,-90f,0f);
-						}else if(rot > 135f && rot < 225f){
+						}else if(rot >= 135f && rot < 225f){
 							new_ob.transform.rotation = Quaternion.Euler(-90f,0f,0f);
 						}else{
 							new_ob.transform.rotation = Quaternion.Euler(-90f,180f,0f);

@@ -53,6 +53,7 @@ public class SoundManager : MonoBehaviour
       }
     }
 
+    StartMusic("music");
   }
 
   public void ToggleSound()
