@@ -119,7 +119,7 @@ namespace UnityEngine
         static float Degrees(double radians)
         {
             float d = (float)(radians * 180 / Math.PI) % 360;
-            return d < 0 ? d + 360 : d;
+            return d < 0 ? d + 360 : d + 0f;
         }
 
         public override string ToString() => $"({x:F5}, {y:F5}, {z:F5}, {w:F5})";

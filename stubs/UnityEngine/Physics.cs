@@ -138,14 +138,17 @@ namespace UnityEngine
             Box(ray, transform.position + center, Quaternion.identity, new Vector3(radius, height / 2, radius), out distance, out normal);
 
         /// <summary>
-        /// Moves sideways freely; downwards it stops on the first collider under its top, so it steps
-        /// onto anything lower than its height.
+        /// Moves sideways unless a wall stands at the height of its top; downwards it stops on the first
+        /// collider under its top, so it steps onto anything lower than its height.
         /// </summary>
         public void Move(Vector3 motion)
         {
             if (!enabled) return;
             Vector3 start = transform.position;
-            Vector3 p = start + new Vector3(motion.x, Math.Max(motion.y, 0), motion.z);
+            Vector3 side = new Vector3(motion.x, 0, motion.z);
+            if (side.magnitude > 0 && Physics.Raycast(new Ray(start + center + Vector3.up * (height / 2 - 0.01f), side), out _, side.magnitude + radius))
+                side = Vector3.zero;
+            Vector3 p = start + side + Vector3.up * Math.Max(motion.y, 0);
             float drop = Math.Max(-motion.y, 0);
             float bottom = p.y + center.y - height / 2;
             Ray ray = new Ray(p + center + Vector3.up * (height / 2 - 0.01f), -Vector3.up);
