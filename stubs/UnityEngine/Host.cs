@@ -59,8 +59,8 @@ namespace UnityEngine
         public static void Reset()
         {
             objects.Clear(); coroutines.Clear(); destroyed.Clear();
-            pending_scene = null; frame = 0;
-            Input.keysDown.Clear(); Input.axes.Clear();
+            pending_scene = null; frame = 0; PlayerPrefs.file = null;
+            Input.keysDown.Clear(); Input.axes.Clear(); Input.mousePosition = Vector3.zero;
         }
 
         static List<MonoBehaviour> Behaviours()

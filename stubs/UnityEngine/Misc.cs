@@ -23,7 +23,7 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static Dictionary<string, int> prefs;
-        static string file;
+        internal static string file;
 
         static Dictionary<string, int> Prefs
         {
