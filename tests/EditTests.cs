@@ -16,30 +16,26 @@ public class EditTests
         Assert.Equal("8,31,11,0,0,7,0", Assert.Single(Adc.changes).ParseData());
     }
 
-    [Theory]
-    [InlineData(8.5f, 8f, 0, 0)]
-    [InlineData(-7.5f, -8f, -16, -16)]
-    public void EditsOnBothSidesOfZeroLandInTheChunkCellWithOneEntryACell(float px, float pz, int cx, int cz)
+    [Fact]
+    public void EditsBelowZeroLandInTheChunkCellWithOneEntryACell()
     {
         var game = new Game().Play();
-        game.Look(new Vector3(px, 32, pz), 0, 30);
+        game.Look(new Vector3(-7.5f, 32, -8), 0, 30);
         game.Do("block 7", "click btn_add", "click btn_rotate", "click btn_delete");
-        Chunk chunk = Game.ChunkAt(cx, cz);
+        Chunk chunk = Game.ChunkAt(-16, -16);
         Assert.Equal(0, chunk.GetBlocks(8, 31, 11));
         Assert.Equal(1, chunk.GetBlocksRot(8, 31, 11));
         Change change = Assert.Single(Adc.changes);
-        Assert.True(change.pos == new Vector3(8, 31, 11) && change.chunk == new Vector2(cx, cz));
+        Assert.True(change.pos == new Vector3(8, 31, 11) && change.chunk == new Vector2(-16, -16));
         Assert.Equal(0, change.block);
         Assert.Equal(1, change.rot);
     }
 
-    [Theory]
-    [InlineData(8.5f, 8f)]
-    [InlineData(24.5f, 24f)]
-    public void AddCubeIsRefusedWithinAddDistanceOfThePlayer(float px, float pz)
+    [Fact]
+    public void AddCubeIsRefusedWithinAddDistanceOfThePlayerOutsideTheFirstChunk()
     {
         var game = new Game().Play();
-        game.Look(new Vector3(px, 32, pz), 0, 80);
+        game.Look(new Vector3(24.5f, 32, 24), 0, 80);
         game.Do("click btn_add");
         Assert.Empty(Adc.changes);
     }

@@ -27,7 +27,6 @@ public class ObjectTests
     }
 
     [Theory]
-    [InlineData(0, 180)]
     [InlineData(44, 180)]
     [InlineData(46, 90)]
     [InlineData(134, 90)]

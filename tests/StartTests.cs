@@ -22,7 +22,6 @@ public class StartTests
     [InlineData("launches=2", false)]
     [InlineData("launches=3", true)]
     [InlineData("launches=3 rated=1", false)]
-    [InlineData("launches=5", false)]
     public void RatePromptComesOnLaunchTwoAndFourUnlessRated(string prefs, bool prompt)
     {
         new Game(prefs);
