@@ -54,7 +54,8 @@ public static class Program
                 Button button = GameObject.Find(w[1])?.GetComponent<Button>();
                 if (button == null) return w[1] + " is not shown: nothing happens";
                 if (!button.interactable) return w[1] + " is not interactable: nothing happens";
-                button.onClick.Invoke();
+                // As Unity's event system does, an exception in a handler is logged and play goes on.
+                try { button.onClick.Invoke(); } catch (Exception e) { Debug.Log(e); }
                 Host.Frame();
                 break;
             case "key":

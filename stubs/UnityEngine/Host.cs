@@ -171,7 +171,7 @@ namespace UnityEngine
     {
         public string name;
 
-        public static void Destroy(Object obj) => Host.destroyed.Add(obj as GameObject ?? ((Component)obj).gameObject);
+        public static void Destroy(Object obj) => Host.destroyed.Add((GameObject)obj);
         public static void DontDestroyOnLoad(Object target) => ((GameObject)target).kept = true;
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
@@ -188,11 +188,8 @@ namespace UnityEngine
             var list = new List<T>();
             foreach (GameObject go in Host.objects)
                 if (go.activeInHierarchy)
-                {
-                    if (go is T g) list.Add(g);
                     foreach (Component c in go.components)
                         if (c is T t) list.Add(t);
-                }
             return list.ToArray();
         }
     }
