@@ -33,7 +33,8 @@ public class GameCore : MonoBehaviour {
 		"trunk", "leaves", "leaves_2", "leaves_3", "window", "window_2", "plant_1", "plant_2", "plant_3", "plant_4",
 		"chair", "table", "fence", "books" };
 
-	public int uvsize = 16;
+	const int ATLAS_SIDE = 16;
+	public int uvsize = ATLAS_SIDE;
 
 	// Atlas tiles (u,v) of the faces -z, +z, +y, -y, +x, -x: block n takes tile n on every face.
 	public static int[][] uvtables = MakeUVTables();
@@ -47,8 +48,8 @@ public class GameCore : MonoBehaviour {
 		for (int i = 0; i < tables.Length; i++) {
 			tables[i] = new int[12];
 			for (int j = 0; j < 12; j += 2) {
-				tables[i][j] = i % 16;
-				tables[i][j + 1] = i / 16;
+				tables[i][j] = i % ATLAS_SIDE;
+				tables[i][j + 1] = i / ATLAS_SIDE;
 			}
 		}
 		return tables;
