@@ -69,11 +69,13 @@ public static class Program
                 TouchArea.instance.OnDrag(data);
                 Host.Frame();
                 TouchArea.instance.OnPointerUp(data);
+                Host.Frame();
                 break;
             case "walk":
-                Input.axes["Vertical"] = F(w[1]);
-                Input.axes["Horizontal"] = F(w[2]);
-                Host.Run(F(w[3]));
+                float vertical = F(w[1]), horizontal = F(w[2]), seconds = F(w[3]);
+                Input.axes["Vertical"] = vertical;
+                Input.axes["Horizontal"] = horizontal;
+                Host.Run(seconds);
                 Input.axes.Clear();
                 break;
             case "mouse":
@@ -98,7 +100,12 @@ public static class Program
     {
         var shown = new List<string>();
         foreach (Button b in UnityEngine.Object.FindObjectsOfType<Button>())
-            shown.Add(b.gameObject.name + (b.interactable ? "" : " (not interactable)"));
+        {
+            Text label = b.GetComponentInChildren<Text>();
+            Sprite sprite = b.GetComponent<Image>().sprite;
+            shown.Add(b.gameObject.name + (label != null ? " \"" + label.text + "\"" : sprite != null ? " [" + sprite.name + "]" : "") +
+                (b.interactable ? "" : " (not interactable)"));
+        }
         GameObject panel = Array.Find(UnityEngine.Object.FindObjectOfType<ManageUI>().panels, p => p.activeSelf);
         Transform player = GameCore.instance.player.transform;
         Vector3 aim = UnityEngine.Object.FindObjectOfType<AimCursor>().aim_object.position;

@@ -47,12 +47,14 @@ public class ObjectTests
     public void PushMovesTheAimedPushableObjectAndItsButtonShowsOnlyThen()
     {
         var game = new Game().Play();
-        game.Look(new Vector3(8.5f, 32, 8), 0, 20);
+        game.Do("drag 0 -60", "click btn_crate", "drag 0 60");
         Assert.False(Game.Shown("btn_push"));
-        ObjectManager.instance.Spawn(1, new Vector3(8.5f, 31.5f, 11.5f), Quaternion.identity, false);
-        game.Do("wait 0.1", "click btn_push", "wait 1");
-        Assert.True(Spawned().transform.position.z > 13);
-        Assert.Equal(8.5f, Spawned().transform.position.x, 3);
+        // The screen after a drag is that of the view the drag left.
+        game.Do("drag 28 -35");
+        Assert.True(Game.Shown("btn_push"));
+        Vector3 before = Spawned().transform.position;
+        game.Do("click btn_push", "wait 1");
+        Assert.True(Vector3.Dot(Spawned().transform.position - before, Game.Player.transform.forward) > 1.5f);
     }
 
     [Fact]

@@ -80,6 +80,7 @@ public class StartTests
         game.Do("click btn_lights");
         Assert.NotEqual(shadows, light.shadows);
         Assert.NotEqual(label, text.text);
+        Assert.Contains("btn_lights \"" + text.text + "\"", Program.Screen());
         Assert.Equal(light.shadows == LightShadows.Hard ? 1 : 0, PlayerPrefs.GetInt("shadows"));
     }
 
@@ -93,6 +94,7 @@ public class StartTests
         game.Do("click btn_sound", "click btn_music");
         Assert.Same(sound.sound_off, sound.sound_button.GetComponent<Image>().sprite);
         Assert.Same(sound.music_off, sound.music_button.GetComponent<Image>().sprite);
+        Assert.Contains("btn_sound [sound_off], btn_music [music_off]", Program.Screen());
         Assert.True(PlayerPrefs.HasKey("soundoff") && PlayerPrefs.HasKey("musicoff"));
         int before = game.Out.Length;
         SoundManager.Play("click");

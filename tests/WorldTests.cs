@@ -77,6 +77,9 @@ public class WorldTests
         Assert.Equal(32, player.position.y, 2);
         game.Do("walk 1 0 1");
         Assert.Equal(12, player.position.z, 1);
+        Assert.Throws<System.IndexOutOfRangeException>(() => game.Do("walk 1"));
+        game.Do("wait 0.5");
+        Assert.Equal(12, player.position.z, 1);
         game.Do("drag 180 0", "walk 1 0 0.5");
         Assert.Equal(90, player.eulerAngles.y, 1);
         Assert.Equal(10, player.position.x, 1);
