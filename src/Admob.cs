@@ -76,6 +76,10 @@ public class Admob : MonoBehaviour
 
 	public void HandleAdClosed(object sender, EventArgs args)
 	{
+		// An interstitial is used once: the shown one is destroyed and a new one loaded.
+		interstitial.Destroy();
+		interstitial = new InterstitialAd(ad_interstitial_id);
+		interstitial.OnAdClosed += HandleAdClosed;
 		interstitial.LoadAd(new AdRequest.Builder().AddTestDevice("TEST_DEVICE_ID").AddKeyword("game").AddExtra("incl_cat", "games,craft").SetGender(Gender.Female).Build());
 
 	}

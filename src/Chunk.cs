@@ -413,6 +413,7 @@ public class Chunk : MonoBehaviour {
         mm.triangles = temp_trangles.ToArray();
         mm.RecalculateNormals();
         mm.RecalculateBounds();
+        Destroy(GetComponent<MeshFilter>().sharedMesh);
         GetComponent<MeshFilter>().mesh = mm;
         GetComponent<MeshCollider>().sharedMesh = GetComponent<MeshFilter>().mesh;
 
@@ -458,6 +459,8 @@ public class Chunk : MonoBehaviour {
             }
         }
 
+        Destroy(water.GetComponent<MeshFilter>().sharedMesh);
+        water.GetComponent<MeshFilter>().mesh = null;
         if (v_count > 0) {
             mm = new Mesh();
             mm.name = gameObject.name;
@@ -522,6 +525,8 @@ public class Chunk : MonoBehaviour {
             }
         }
 
+        Destroy(other_transparent.GetComponent<MeshFilter>().sharedMesh);
+        other_transparent.GetComponent<MeshFilter>().mesh = null;
         if (v_count > 0) {
             mm = new Mesh();
             mm.name = gameObject.name;

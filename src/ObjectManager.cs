@@ -66,7 +66,7 @@ public class ObjectManager : MonoBehaviour {
 					else{
 						// Raising the object by its mesh half-extents makes it rest on pos instead
 						// of being centred on it.
-						new_ob.transform.position += new_ob.GetComponent<MeshFilter>().mesh.bounds.extents;
+						new_ob.transform.position += new_ob.GetComponent<MeshFilter>().sharedMesh.bounds.extents;
 						float rot = GameCore.instance.player.transform.rotation.eulerAngles.y;
 						// Snaps to whichever of four facings is nearest the player's yaw. Each
 						// boundary belongs to the sector above it; 315..45 takes the last branch.

@@ -83,6 +83,13 @@ public class SoundManager : MonoBehaviour
     {
       GlobalVars.music = false;
       music_button.GetComponent<UnityEngine.UI.Image>().sprite = music_off;
+      foreach (AudioSource audiosource in sounds)
+      {
+        if (audiosource.gameObject.name == "music")
+        {
+          audiosource.Stop();
+        }
+      }
 
       PlayerPrefs.SetInt("musicoff", 0);
       PlayerPrefs.Save();
@@ -91,6 +98,7 @@ public class SoundManager : MonoBehaviour
     {
       GlobalVars.music = true;
       music_button.GetComponent<UnityEngine.UI.Image>().sprite = music_on;
+      StartMusic("music");
 
       PlayerPrefs.DeleteKey("musicoff");
       PlayerPrefs.Save();

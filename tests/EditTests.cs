@@ -11,8 +11,13 @@ public class EditTests
     {
         var game = new Game().Play();
         game.Look(new Vector3(8.5f, 32, 8), 0, 30);
+        Chunk chunk = Game.ChunkAt(0, 0);
+        game.Do("block 6", "click btn_add");
+        Assert.NotEmpty(chunk.water.GetComponent<MeshFilter>().mesh.vertices);
+        // The ray goes through the water, so the trunk takes its cell: the chunk's last water goes.
         game.Do("block 7", "click btn_add");
-        Assert.Equal(7, Game.ChunkAt(0, 0).GetBlocks(8, 31, 11));
+        Assert.Equal(7, chunk.GetBlocks(8, 31, 11));
+        Assert.Empty(chunk.water.GetComponent<MeshFilter>().mesh?.vertices ?? new Vector3[0]);
         Assert.Equal("8,31,11,0,0,7,0", Assert.Single(Adc.changes).ParseData());
     }
 
@@ -58,10 +63,15 @@ public class EditTests
     {
         var game = new Game().Play();
         Chunk chunk = Game.ChunkAt(0, 0);
-        chunk.SetBlocks(8, 31, 11, GameCore.instance.GetBlockIndex("plant_2"));
+        // The plant placed below is left the chunk's only one.
+        for (int i = 0; i < 256; i++)
+            if (chunk.plant_blocks.Contains(chunk.GetBlocks(i % 16, 31, i / 16))) chunk.SetBlocks(i % 16, 31, i / 16, 0);
         game.Look(new Vector3(8.5f, 32, 8), 0, 30);
+        game.Do("block " + GameCore.instance.GetBlockIndex("plant_2"), "click btn_add");
+        Assert.NotEmpty(chunk.other_transparent.GetComponent<MeshFilter>().mesh.vertices);
         game.Do("click btn_delete");
         Assert.Equal(0, chunk.GetBlocks(8, 31, 11));
+        Assert.Empty(chunk.other_transparent.GetComponent<MeshFilter>().mesh?.vertices ?? new Vector3[0]);
         Assert.Equal(GameCore.instance.GetBlockIndex("dirt_top"), chunk.GetBlocks(8, 30, 11));
         game.Do("click btn_delete");
         Assert.Equal(0, chunk.GetBlocks(8, 30, 11));

@@ -91,7 +91,10 @@ public class StartTests
         Assert.Contains("sound: music", game.Out);
         Assert.Contains("sound: click", game.Out);
         SoundManager sound = Game.Find<SoundManager>();
+        AudioSource music = GameObject.Find("music").GetComponent<AudioSource>();
+        Assert.True(music.isPlaying);
         game.Do("click btn_sound", "click btn_music");
+        Assert.False(music.isPlaying);
         Assert.Same(sound.sound_off, sound.sound_button.GetComponent<Image>().sprite);
         Assert.Same(sound.music_off, sound.music_button.GetComponent<Image>().sprite);
         Assert.Contains("btn_sound [sound_off], btn_music [music_off]", Program.Screen());
@@ -106,6 +109,8 @@ public class StartTests
         Assert.False(PlayerPrefs.HasKey("soundoff"));
         SoundManager.Play("click", 2f);
         Assert.EndsWith("sound: click pitch 2\n", game.Out);
+        game.Do("click btn_music");
+        Assert.True(music.isPlaying);
     }
 
     [Fact]

@@ -1,5 +1,6 @@
 // Stand-in for the Google Mobile Ads SDK: no ad network can be reached here, so each ad is "loaded" at
-// once, and showing one writes a line to the console and plays its events as a user who watches it.
+// once, and showing one writes a line to the console and plays its events as a user who watches it. An
+// interstitial is used once: after it is shown or destroyed it loads no more ads.
 using System;
 
 namespace GoogleMobileAds.Api
@@ -43,15 +44,17 @@ namespace GoogleMobileAds.Api
     public class InterstitialAd
     {
         readonly string adUnitId;
-        bool loaded;
+        bool loaded, used;
         public event EventHandler<EventArgs> OnAdClosed;
         public InterstitialAd(string adUnitId) { this.adUnitId = adUnitId; }
-        public void LoadAd(AdRequest request) => loaded = true;
+        public void LoadAd(AdRequest request) => loaded = !used;
         public bool IsLoaded() => loaded;
+        public void Destroy() => used = true;
 
         public void Show()
         {
             loaded = false;
+            used = true;
             Console.WriteLine("ad: interstitial " + adUnitId + " shown");
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }

@@ -171,7 +171,7 @@ namespace UnityEngine
     {
         public string name;
 
-        public static void Destroy(Object obj) => Host.destroyed.Add((GameObject)obj);
+        public static void Destroy(Object obj) { if (obj is GameObject go) Host.destroyed.Add(go); }
         public static void DontDestroyOnLoad(Object target) => ((GameObject)target).kept = true;
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>

@@ -104,6 +104,12 @@ namespace UnityEngine
             isPlaying = true;
             Console.WriteLine("sound: " + gameObject.name + (pitch != 1f ? " pitch " + pitch : ""));
         }
+
+        public void Stop()
+        {
+            isPlaying = false;
+            Console.WriteLine("sound: " + gameObject.name + " stopped");
+        }
     }
 
     public class Animator : Behaviour

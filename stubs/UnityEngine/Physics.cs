@@ -31,6 +31,7 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         public Mesh mesh;
+        public Mesh sharedMesh { get => mesh; set => mesh = value; }
     }
 
     public struct RaycastHit
