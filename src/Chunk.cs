@@ -460,7 +460,7 @@ public class Chunk : MonoBehaviour {
         }
 
         Destroy(water.GetComponent<MeshFilter>().sharedMesh);
-        water.GetComponent<MeshFilter>().mesh = null;
+        water.GetComponent<MeshFilter>().sharedMesh = null;
         if (v_count > 0) {
             mm = new Mesh();
             mm.name = gameObject.name;
@@ -526,7 +526,7 @@ public class Chunk : MonoBehaviour {
         }
 
         Destroy(other_transparent.GetComponent<MeshFilter>().sharedMesh);
-        other_transparent.GetComponent<MeshFilter>().mesh = null;
+        other_transparent.GetComponent<MeshFilter>().sharedMesh = null;
         if (v_count > 0) {
             mm = new Mesh();
             mm.name = gameObject.name;
