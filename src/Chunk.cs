@@ -192,11 +192,11 @@ public class Chunk : MonoBehaviour {
         single_cube_blocks.Add(GameCore.instance.GetBlockIndex("books"));
 
         for (int x = 0; x < size_x; x++) {
-            for (int y = 0; y < size_z; y++) {
-                for (int z = 0; z < size_y; z++) {
+            for (int z = 0; z < size_z; z++) {
+                for (int y = 0; y < size_y; y++) {
 
-                    int cube = GetBlocks(x, z, y);
-                    int cube_rot = GetBlocksRot(x, z, y);
+                    int cube = GetBlocks(x, y, z);
+                    int cube_rot = GetBlocksRot(x, y, z);
 
                     if (no_full_block_blocks.Contains((byte)cube) == false && plant_blocks.Contains((byte)cube) == false && single_cube_blocks.Contains((byte)cube) == false) {
 
@@ -209,62 +209,62 @@ public class Chunk : MonoBehaviour {
                             new int[] { 8, 9, 10, 11, 4, 5, 6, 7, 2, 3, 0, 1 }     
                         };
 
-                        if (blocks_to_merge.Contains(GetBlocks(x, z, y - 1))) {
+                        if (blocks_to_merge.Contains(GetBlocks(x, y, z - 1))) {
                             AddQuad(
-                                new Vector3(x, z, y),
-                                new Vector3(x + 1, z, y),
-                                new Vector3(x + 1, z + 1, y),
-                                new Vector3(x, z + 1, y),
+                                new Vector3(x, y, z),
+                                new Vector3(x + 1, y, z),
+                                new Vector3(x + 1, y + 1, z),
+                                new Vector3(x, y + 1, z),
                                 uvtable_block[uvtable_rots[cube_rot][0]], uvtable_block[uvtable_rots[cube_rot][1]], v_count, temp_verts, temp_uvs, temp_trangles);
                             v_count += 4;
                         }
 
-                        if (blocks_to_merge.Contains(GetBlocks(x, z, y + 1))) {
+                        if (blocks_to_merge.Contains(GetBlocks(x, y, z + 1))) {
                             AddQuad(
-                                new Vector3(x + 1, z, y + 1),
-                                new Vector3(x, z, y + 1),
-                                new Vector3(x, z + 1, y + 1),
-                                new Vector3(x + 1, z + 1, y + 1),
+                                new Vector3(x + 1, y, z + 1),
+                                new Vector3(x, y, z + 1),
+                                new Vector3(x, y + 1, z + 1),
+                                new Vector3(x + 1, y + 1, z + 1),
                                 uvtable_block[uvtable_rots[cube_rot][2]], uvtable_block[uvtable_rots[cube_rot][3]], v_count, temp_verts, temp_uvs, temp_trangles);
                             v_count += 4;
                         }
 
-                        if (blocks_to_merge.Contains(GetBlocks(x, z + 1, y))) {
+                        if (blocks_to_merge.Contains(GetBlocks(x, y + 1, z))) {
                             AddQuad(
-                                new Vector3(x, z + 1, y),
-                                new Vector3(x + 1, z + 1, y),
-                                new Vector3(x + 1, z + 1, y + 1),
-                                new Vector3(x, z + 1, y + 1),
+                                new Vector3(x, y + 1, z),
+                                new Vector3(x + 1, y + 1, z),
+                                new Vector3(x + 1, y + 1, z + 1),
+                                new Vector3(x, y + 1, z + 1),
                                 uvtable_block[uvtable_rots[cube_rot][4]], uvtable_block[uvtable_rots[cube_rot][5]], v_count, temp_verts, temp_uvs, temp_trangles);
                             v_count += 4;
                         }
 
-                        if (blocks_to_merge.Contains(GetBlocks(x, z - 1, y))) {
+                        if (blocks_to_merge.Contains(GetBlocks(x, y - 1, z))) {
                             AddQuad(
-                                new Vector3(x, z, y + 1),
-                                new Vector3(x + 1, z, y + 1),
-                                new Vector3(x + 1, z, y),
-                                new Vector3(x, z, y),
+                                new Vector3(x, y, z + 1),
+                                new Vector3(x + 1, y, z + 1),
+                                new Vector3(x + 1, y, z),
+                                new Vector3(x, y, z),
                                 uvtable_block[uvtable_rots[cube_rot][6]], uvtable_block[uvtable_rots[cube_rot][7]], v_count, temp_verts, temp_uvs, temp_trangles);
                             v_count += 4;
                         }
 
-                        if (blocks_to_merge.Contains(GetBlocks(x + 1, z, y))) {
+                        if (blocks_to_merge.Contains(GetBlocks(x + 1, y, z))) {
                             AddQuad(
-                                new Vector3(x + 1, z, y),
-                                new Vector3(x + 1, z, y + 1),
-                                new Vector3(x + 1, z + 1, y + 1),
-                                new Vector3(x + 1, z + 1, y),
+                                new Vector3(x + 1, y, z),
+                                new Vector3(x + 1, y, z + 1),
+                                new Vector3(x + 1, y + 1, z + 1),
+                                new Vector3(x + 1, y + 1, z),
                                 uvtable_block[uvtable_rots[cube_rot][8]], uvtable_block[uvtable_rots[cube_rot][9]], v_count, temp_verts, temp_uvs, temp_trangles);
                             v_count += 4;
                         }
 
-                        if (blocks_to_merge.Contains(GetBlocks(x - 1, z, y))) {
+                        if (blocks_to_merge.Contains(GetBlocks(x - 1, y, z))) {
                             AddQuad(
-                                new Vector3(x, z, y + 1),
-                                new Vector3(x, z, y),
-                                new Vector3(x, z + 1, y),
-                                new Vector3(x, z + 1, y + 1),
+                                new Vector3(x, y, z + 1),
+                                new Vector3(x, y, z),
+                                new Vector3(x, y + 1, z),
+                                new Vector3(x, y + 1, z + 1),
                                 uvtable_block[uvtable_rots[cube_rot][10]],
                             uvtable_block[uvtable_rots[cube_rot][11]], v_count, temp_verts, temp_uvs, temp_trangles);
                             v_count += 4;
@@ -277,51 +277,51 @@ public class Chunk : MonoBehaviour {
                         int[] uvtable = GameCore.uvtables[cube];
 
                         AddQuad(
-                            new Vector3(x, z, y),
-                            new Vector3(x + 1, z, y),
-                            new Vector3(x + 1, z + 1, y),
-                            new Vector3(x, z + 1, y),
+                            new Vector3(x, y, z),
+                            new Vector3(x + 1, y, z),
+                            new Vector3(x + 1, y + 1, z),
+                            new Vector3(x, y + 1, z),
                             uvtable[0], uvtable[1], v_count, temp_verts, temp_uvs, temp_trangles);
                         v_count += 4;
 
                         AddQuad(
-                            new Vector3(x + 1, z, y + 1),
-                            new Vector3(x, z, y + 1),
-                            new Vector3(x, z + 1, y + 1),
-                            new Vector3(x + 1, z + 1, y + 1),
+                            new Vector3(x + 1, y, z + 1),
+                            new Vector3(x, y, z + 1),
+                            new Vector3(x, y + 1, z + 1),
+                            new Vector3(x + 1, y + 1, z + 1),
                             uvtable[2], uvtable[3], v_count, temp_verts, temp_uvs, temp_trangles);
 
                         v_count += 4;
 
                         AddQuad(
-                            new Vector3(x, z + 1, y),
-                            new Vector3(x + 1, z + 1, y),
-                            new Vector3(x + 1, z + 1, y + 1),
-                            new Vector3(x, z + 1, y + 1),
+                            new Vector3(x, y + 1, z),
+                            new Vector3(x + 1, y + 1, z),
+                            new Vector3(x + 1, y + 1, z + 1),
+                            new Vector3(x, y + 1, z + 1),
                             uvtable[4], uvtable[5], v_count, temp_verts, temp_uvs, temp_trangles);
                         v_count += 4;
 
                         AddQuad(
-                            new Vector3(x, z, y + 1),
-                            new Vector3(x + 1, z, y + 1),
-                            new Vector3(x + 1, z, y),
-                            new Vector3(x, z, y),
+                            new Vector3(x, y, z + 1),
+                            new Vector3(x + 1, y, z + 1),
+                            new Vector3(x + 1, y, z),
+                            new Vector3(x, y, z),
                             uvtable[6], uvtable[7], v_count, temp_verts, temp_uvs, temp_trangles);
                         v_count += 4;
 
                         AddQuad(
-                            new Vector3(x + 1, z, y),
-                            new Vector3(x + 1, z, y + 1),
-                            new Vector3(x + 1, z + 1, y + 1),
-                            new Vector3(x + 1, z + 1, y),
+                            new Vector3(x + 1, y, z),
+                            new Vector3(x + 1, y, z + 1),
+                            new Vector3(x + 1, y + 1, z + 1),
+                            new Vector3(x + 1, y + 1, z),
                             uvtable[8], uvtable[9], v_count, temp_verts, temp_uvs, temp_trangles);
                         v_count += 4;
 
                         AddQuad(
-                            new Vector3(x, z, y + 1),
-                            new Vector3(x, z, y),
-                            new Vector3(x, z + 1, y),
-                            new Vector3(x, z + 1, y + 1),
+                            new Vector3(x, y, z + 1),
+                            new Vector3(x, y, z),
+                            new Vector3(x, y + 1, z),
+                            new Vector3(x, y + 1, z + 1),
                             uvtable[10], uvtable[11], v_count, temp_verts, temp_uvs, temp_trangles);
                         v_count += 4;
 
@@ -339,7 +339,7 @@ public class Chunk : MonoBehaviour {
                             Vector3 pp = RotatePointAroundPivot(v, Vector3.zero, new Vector3(-90, cube_rot * 90, 0));
                             pp += new Vector3(0.5f, 0, 0.5f);
 
-                            temp_verts.Add(pp + new Vector3(x, z, y));
+                            temp_verts.Add(pp + new Vector3(x, y, z));
                             v_count += 1;
                         }
 
@@ -352,51 +352,51 @@ public class Chunk : MonoBehaviour {
                         }
 
                         AddQuad(
-                            new Vector3(x, z, y),
-                            new Vector3(x + 1, z, y),
-                            new Vector3(x + 1, z + 1, y),
-                            new Vector3(x, z + 1, y),
+                            new Vector3(x, y, z),
+                            new Vector3(x + 1, y, z),
+                            new Vector3(x + 1, y + 1, z),
+                            new Vector3(x, y + 1, z),
                             0, 0, v_count, temp_verts, temp_uvs, temp_trangles);
                         v_count += 4;
 
                         AddQuad(
-                            new Vector3(x + 1, z, y + 1),
-                            new Vector3(x, z, y + 1),
-                            new Vector3(x, z + 1, y + 1),
-                            new Vector3(x + 1, z + 1, y + 1),
+                            new Vector3(x + 1, y, z + 1),
+                            new Vector3(x, y, z + 1),
+                            new Vector3(x, y + 1, z + 1),
+                            new Vector3(x + 1, y + 1, z + 1),
                             0, 0, v_count, temp_verts, temp_uvs, temp_trangles);
 
                         v_count += 4;
 
                         AddQuad(
-                            new Vector3(x, z + 1, y),
-                            new Vector3(x + 1, z + 1, y),
-                            new Vector3(x + 1, z + 1, y + 1),
-                            new Vector3(x, z + 1, y + 1),
+                            new Vector3(x, y + 1, z),
+                            new Vector3(x + 1, y + 1, z),
+                            new Vector3(x + 1, y + 1, z + 1),
+                            new Vector3(x, y + 1, z + 1),
                             0, 0, v_count, temp_verts, temp_uvs, temp_trangles);
                         v_count += 4;
 
                         AddQuad(
-                            new Vector3(x, z, y + 1),
-                            new Vector3(x + 1, z, y + 1),
-                            new Vector3(x + 1, z, y),
-                            new Vector3(x, z, y),
+                            new Vector3(x, y, z + 1),
+                            new Vector3(x + 1, y, z + 1),
+                            new Vector3(x + 1, y, z),
+                            new Vector3(x, y, z),
                             0, 0, v_count, temp_verts, temp_uvs, temp_trangles);
                         v_count += 4;
 
                         AddQuad(
-                            new Vector3(x + 1, z, y),
-                            new Vector3(x + 1, z, y + 1),
-                            new Vector3(x + 1, z + 1, y + 1),
-                            new Vector3(x + 1, z + 1, y),
+                            new Vector3(x + 1, y, z),
+                            new Vector3(x + 1, y, z + 1),
+                            new Vector3(x + 1, y + 1, z + 1),
+                            new Vector3(x + 1, y + 1, z),
                             0, 0, v_count, temp_verts, temp_uvs, temp_trangles);
                         v_count += 4;
 
                         AddQuad(
-                            new Vector3(x, z, y + 1),
-                            new Vector3(x, z, y),
-                            new Vector3(x, z + 1, y),
-                            new Vector3(x, z + 1, y + 1),
+                            new Vector3(x, y, z + 1),
+                            new Vector3(x, y, z),
+                            new Vector3(x, y + 1, z),
+                            new Vector3(x, y + 1, z + 1),
                             0, 0, v_count, temp_verts, temp_uvs, temp_trangles);
                         v_count += 4;
 
@@ -423,32 +423,32 @@ public class Chunk : MonoBehaviour {
         temp_trangles.Clear();
 
         for (int x = 0; x < size_x; x++) {
-            for (int y = 0; y < size_z; y++) {
-                for (int z = 0; z < size_y; z++) {
+            for (int z = 0; z < size_z; z++) {
+                for (int y = 0; y < size_y; y++) {
 
-                    int block = GetBlocks(x, z, y);
+                    int block = GetBlocks(x, y, z);
 
                     if (block == BLOCK_WATER) {
 
                         int[] uvtable = GameCore.uvtables[block];
 
-                        if (GetBlocks(x, z + 1, y) != BLOCK_WATER) {
+                        if (GetBlocks(x, y + 1, z) != BLOCK_WATER) {
 
                             float offset = 0.9f;
 
                             AddQuad(
-                                new Vector3(x, z + offset, y),
-                                new Vector3(x + 1, z + offset, y),
-                                new Vector3(x + 1, z + offset, y + 1),
-                                new Vector3(x, z + offset, y + 1),
+                                new Vector3(x, y + offset, z),
+                                new Vector3(x + 1, y + offset, z),
+                                new Vector3(x + 1, y + offset, z + 1),
+                                new Vector3(x, y + offset, z + 1),
                                 uvtable[4], uvtable[5], v_count, temp_verts, temp_uvs, temp_trangles);
                             v_count += 4;
 
                             AddQuad(
-                                new Vector3(x, z + offset, y),
-                                new Vector3(x, z + offset, y + 1),
-                                new Vector3(x + 1, z + offset, y + 1),
-                                new Vector3(x + 1, z + offset, y),
+                                new Vector3(x, y + offset, z),
+                                new Vector3(x, y + offset, z + 1),
+                                new Vector3(x + 1, y + offset, z + 1),
+                                new Vector3(x + 1, y + offset, z),
                                 uvtable[4], uvtable[5], v_count, temp_verts, temp_uvs, temp_trangles);
                             v_count += 4;
                         }
@@ -478,44 +478,44 @@ public class Chunk : MonoBehaviour {
         temp_trangles.Clear();
 
         for (int x = 0; x < size_x; x++) {
-            for (int y = 0; y < size_z; y++) {
-                for (int z = 0; z < size_y; z++) {
+            for (int z = 0; z < size_z; z++) {
+                for (int y = 0; y < size_y; y++) {
 
-                    int block = GetBlocks(x, z, y);
+                    int block = GetBlocks(x, y, z);
 
                     if (block != BLOCK_WATER && plant_blocks.Contains((byte)block) && block != 0) {
 
                         int[] uvtable = GameCore.uvtables[block];
 
                         AddQuad(
-                            new Vector3(x, z, y + 0.5f),
-                            new Vector3(x + 1, z, y + 0.5f),
-                            new Vector3(x + 1, z + 1, y + 0.5f),
-                            new Vector3(x, z + 1, y + 0.5f),
+                            new Vector3(x, y, z + 0.5f),
+                            new Vector3(x + 1, y, z + 0.5f),
+                            new Vector3(x + 1, y + 1, z + 0.5f),
+                            new Vector3(x, y + 1, z + 0.5f),
                             uvtable[0], uvtable[1], v_count, temp_verts, temp_uvs, temp_trangles);
                         v_count += 4;
 
                         AddQuad(
-                            new Vector3(x + 1, z, y + 0.5f),
-                            new Vector3(x, z, y + 0.5f),
-                            new Vector3(x, z + 1, y + 0.5f),
-                            new Vector3(x + 1, z + 1, y + 0.5f),
+                            new Vector3(x + 1, y, z + 0.5f),
+                            new Vector3(x, y, z + 0.5f),
+                            new Vector3(x, y + 1, z + 0.5f),
+                            new Vector3(x + 1, y + 1, z + 0.5f),
                             uvtable[2], uvtable[3], v_count, temp_verts, temp_uvs, temp_trangles);
                         v_count += 4;
 
                         AddQuad(
-                            new Vector3(x + 0.5f, z, y),
-                            new Vector3(x + 0.5f, z, y + 1),
-                            new Vector3(x + 0.5f, z + 1, y + 1),
-                            new Vector3(x + 0.5f, z + 1, y),
+                            new Vector3(x + 0.5f, y, z),
+                            new Vector3(x + 0.5f, y, z + 1),
+                            new Vector3(x + 0.5f, y + 1, z + 1),
+                            new Vector3(x + 0.5f, y + 1, z),
                             uvtable[8], uvtable[9], v_count, temp_verts, temp_uvs, temp_trangles);
                         v_count += 4;
 
                         AddQuad(
-                            new Vector3(x + 0.5f, z, y + 1),
-                            new Vector3(x + 0.5f, z, y),
-                            new Vector3(x + 0.5f, z + 1, y),
-                            new Vector3(x + 0.5f, z + 1, y + 1),
+                            new Vector3(x + 0.5f, y, z + 1),
+                            new Vector3(x + 0.5f, y, z),
+                            new Vector3(x + 0.5f, y + 1, z),
+                            new Vector3(x + 0.5f, y + 1, z + 1),
                             uvtable[10], uvtable[11], v_count, temp_verts, temp_uvs, temp_trangles);
                         v_count += 4;
 
@@ -633,15 +633,15 @@ public class Chunk : MonoBehaviour {
             return;
         }
 
-        byte current_cube = blocks[x * 2 + 1, y * 2 + 1, z * 2 + 1];
+        byte current_rot = blocks[x * 2 + 1, y * 2 + 1, z * 2 + 1];
 
-        current_cube++;
+        current_rot++;
 
-        if (current_cube > 3) {
-            current_cube = 0;
+        if (current_rot > 3) {
+            current_rot = 0;
         }
 
-        blocks[x * 2 + 1, y * 2 + 1, z * 2 + 1] = current_cube;
+        blocks[x * 2 + 1, y * 2 + 1, z * 2 + 1] = current_rot;
 
     }
 
