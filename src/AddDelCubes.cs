@@ -238,7 +238,7 @@ public class AddDelCubes : MonoBehaviour
         {
             Vector3 pos = hit.point + (hit.normal/2);
             // C# % keeps the sign of the dividend, so a negative world x gives a negative local x,
-            // which is shifted up at 238. Example with size 16: x = -3.2 gives -4, then 12, in
+            // which is shifted up below. Example with size 16: x = -3.2 gives -4, then 12, in
             // chunk -16.
             int x = Mathf.FloorToInt(pos.x % GameCore.instance.chunk_x_size);
             int y = Mathf.FloorToInt(pos.y);

@@ -18,20 +18,20 @@ public class AimCursor : MonoBehaviour
   {
     if (!MyBuilder.instance.edit_mode)
     {
-      RaycastHit huit;
+      RaycastHit hit;
       Ray ray = Camera.main.ScreenPointToRay(adc.img_crosshair.position);
 
       aim_object.position = Vector3.zero;
 
-      if (Physics.Raycast(ray, out huit, adc.ray_length))
+      if (Physics.Raycast(ray, out hit, adc.ray_length))
       {
-        if (huit.collider.gameObject.GetComponent<StandaloneObject>() != null)
+        if (hit.collider.gameObject.GetComponent<StandaloneObject>() != null)
         {
         }
 
-        if (huit.collider.gameObject.tag == "Chunk" || huit.collider.gameObject.tag == "ChunkTransparent")
+        if (hit.collider.gameObject.tag == "Chunk" || hit.collider.gameObject.tag == "ChunkTransparent")
         {
-          Vector3 p = huit.point - huit.normal / 2;
+          Vector3 p = hit.point - hit.normal / 2;
 
           int x_block = Mathf.FloorToInt(p.x);
           int y_block = Mathf.FloorToInt(p.y);
@@ -46,20 +46,20 @@ public class AimCursor : MonoBehaviour
     }
     else
     {
-      RaycastHit huit;
+      RaycastHit hit;
       Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 
       aim_object.position = Vector3.zero;
 
-      if (Physics.Raycast(ray, out huit, adc.ray_length * 5))
+      if (Physics.Raycast(ray, out hit, adc.ray_length * 5))
       {
-        if (huit.collider.gameObject.GetComponent<StandaloneObject>() != null)
+        if (hit.collider.gameObject.GetComponent<StandaloneObject>() != null)
         {
         }
 
-        if (huit.collider.gameObject.tag == "Chunk" || huit.collider.gameObject.tag == "ChunkTransparent")
+        if (hit.collider.gameObject.tag == "Chunk" || hit.collider.gameObject.tag == "ChunkTransparent")
         {
-          Vector3 p = huit.point - huit.normal / 2;
+          Vector3 p = hit.point - hit.normal / 2;
 
           int x_block = Mathf.FloorToInt(p.x);
           int y_block = Mathf.FloorToInt(p.y);
