@@ -404,12 +404,12 @@ public class AddDelCubes : MonoBehaviour
                 {
                     // While a plant stands above, the block under it is kept. Repeated deletes
                     // remove the plant first and then the block.
-                    DoChange(new Vector3(x, y + 1, z), new Vector2(current_chunk.chunk_xyz.x, current_chunk.chunk_xyz.z), (byte)0, current_chunk.GetBlocksRot(x,y+1,z));
+                    DoChange(new Vector3(x, y + 1, z), new Vector2(current_chunk.chunk_xyz.x, current_chunk.chunk_xyz.z), 0, current_chunk.GetBlocksRot(x,y+1,z));
                     current_chunk.SetBlocks(x, y + 1, z, 0);
                 }
                 else
                 {
-                    DoChange(new Vector3(x, y, z), new Vector2(current_chunk.chunk_xyz.x, current_chunk.chunk_xyz.z), (byte)0, current_chunk.GetBlocksRot(x, y, z));
+                    DoChange(new Vector3(x, y, z), new Vector2(current_chunk.chunk_xyz.x, current_chunk.chunk_xyz.z), 0, current_chunk.GetBlocksRot(x, y, z));
                     current_chunk.SetBlocks(x, y, z, 0);
                 }
                 current_chunk.RebuildMesh();

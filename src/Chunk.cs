@@ -156,7 +156,7 @@ public class Chunk : MonoBehaviour {
         List<int> temp_trangles = new List<int>();
 
         List<byte> no_full_block_blocks = new List<byte>();
-        no_full_block_blocks.Add((byte)0);
+        no_full_block_blocks.Add(0);
         no_full_block_blocks.Add((byte)BLOCK_WATER);
         no_full_block_blocks.Add((byte)BLOCK_LEAVES);
         no_full_block_blocks.Add((byte)BLOCK_WINDOW);
@@ -170,7 +170,7 @@ public class Chunk : MonoBehaviour {
         plant_blocks.Add(GameCore.instance.GetBlockIndex("plant_4"));
 
         List<byte> blocks_to_merge = new List<byte>();
-        blocks_to_merge.Add((byte)0);             
+        blocks_to_merge.Add(0);             
         blocks_to_merge.Add((byte)BLOCK_WATER);       
         blocks_to_merge.Add((byte)BLOCK_LEAVES);      
         blocks_to_merge.Add((byte)BLOCK_WINDOW);      
@@ -582,13 +582,11 @@ public class Chunk : MonoBehaviour {
 
     public byte GetBlocks(int x, int y, int z) {
 
-        byte ret = 0;
-
         if (x < 0 || y < 0 || z < 0) {
-            return ret;
+            return 0;
         }
         if (x >= size_x || y >= size_y || z >= size_z) {
-            return ret;
+            return 0;
         }
 
         return blocks[x * 2, y * 2, z * 2];

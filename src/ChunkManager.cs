@@ -85,8 +85,7 @@ public class ChunkManager : MonoBehaviour {
                 int draw_dist = ((chunks_by_chunks - 1) / 2);
 
                 chunk_spawn_list.Sort(delegate (Vector3 v1, Vector3 v2) {
-                    Vector3 k1 = v1 - current_chunk;
-                    float d1 = k1.sqrMagnitude;
+                    float d1 = (v1 - current_chunk).sqrMagnitude;
                     float d2 = (v2 - current_chunk).sqrMagnitude;
                     return d1.CompareTo(d2);
                 });
@@ -111,7 +110,7 @@ public class ChunkManager : MonoBehaviour {
                 foreach (GameObject go in ch) {
 
                     if ((current_chunk_norm - go.GetComponent<Chunk>().chunk_xyz_norm).magnitude > draw_dist) {
-                        Destroy(go.gameObject);
+                        Destroy(go);
                     }
 
                 }

@@ -36,15 +36,13 @@ public class ObjectManager : MonoBehaviour {
 
 	public bool isStandalone(int num){
 
-		bool ret = false;
-
 		foreach (GameObject ob in standalone_objects) {
 			if(ob.GetComponent<StandaloneObject>().block_index == num){
 				return true;
 			}
 		}
 
-		return ret;
+		return false;
 
 	}
 
@@ -56,7 +54,7 @@ public class ObjectManager : MonoBehaviour {
 
 				// At the limit nothing is spawned and only a message is shown.
 				if(objects_num < objects_limit){
-				GameObject new_ob = (GameObject) Instantiate(ob, pos, rotation);
+				GameObject new_ob = Instantiate(ob, pos, rotation);
 
 				if(adjust_pos_and_rot){
 					if(new_ob.GetComponent<StandaloneObject>().npc){

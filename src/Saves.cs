@@ -156,7 +156,7 @@ public class Saves : MonoBehaviour {
 			if(ii == 0){
 				GameCore.instance.seed = int.Parse (items[0]);
 				if(items.Length > 1){
-					GameCore.instance.flat_center = int.Parse (items[1]) == 1 ? true : false;
+					GameCore.instance.flat_center = int.Parse (items[1]) == 1;
 					GameCore.instance.flat_center_height = int.Parse (items[2]);
 					GameCore.instance.flat_center_size = int.Parse (items[3]);
 				}

@@ -26,8 +26,8 @@ public class SoundManager : MonoBehaviour
       sounds.Add(audiosource);
     }
 
-    GlobalVars.sounds = PlayerPrefs.HasKey("soundoff") ? false : true;
-    GlobalVars.music = PlayerPrefs.HasKey("musicoff") ? false : true;
+    GlobalVars.sounds = !PlayerPrefs.HasKey("soundoff");
+    GlobalVars.music = !PlayerPrefs.HasKey("musicoff");
 
     if (sound_button != null)
     {
